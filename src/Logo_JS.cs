@@ -82,7 +82,7 @@ public class Logo_JS:MonoBehaviour{
 				}
 				else if (this.loop>=this.loopCount && this.transform.position.x > this.slowMotionDist) {
 					Time.timeScale = 1.0f;
-					Time.fixedDeltaTime = (float)((this.timeScale) * (0.02f));
+					Time.fixedDeltaTime = 0.02f;
 					((AudioSource)(Camera.main.GetComponent(typeof(AudioSource)))).pitch = 1f;
 				}
 				if (this.transform.position.x > this.borders.x){
