@@ -185,9 +185,9 @@ public class Logo_JS:MonoBehaviour{
 			GameObject.Find("Logo").SetActive(false);
 			loadingScreen.Find("Camera").gameObject.SetActive(true);
 			loadingScreen.Find("Content").gameObject.SetActive(true);
-			// Async scene loading reports at most 0.9 until activation, so the loop ends at 0.9
-			// and the check inside never shows 100%.
-			while (task.progress < (0.9f))
+			// Async scene loading reports at most 0.9 until it is done, so the loop runs until the
+			// load is done and the check inside shows 100% at 0.9.
+			while (!task.isDone)
 			{
 				print(task.progress);
 				tProgress.text = (task.progress * 100) + "%";
