@@ -34,14 +34,11 @@ public static class Program{
 	}
 	public static void Main(){
 		Logo_JS intro = Scene();
-		Transform streak = intro.transform;
-		float z = 1f, timeScale = 1f;
+		float timeScale = 1f;
 		for (int frame = 0; frame < 10000 && Application.loadedLevelName != intro.goToScene; frame++){
 			Engine.Frame(1f / 60f);
-			if (z != (z = streak.localScale.z))
-				System.Console.WriteLine($"Streak turns at x {streak.position.x:F2} to the {(z > 0 ? "right" : "left")}");
 			if (timeScale != (timeScale = Time.timeScale))
-				System.Console.WriteLine($"Time.timeScale {timeScale} at x {streak.position.x:F2}");
+				System.Console.WriteLine($"Time.timeScale {timeScale} at x {intro.transform.position.x:F2}");
 		}
 	}
 }

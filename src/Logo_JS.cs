@@ -178,7 +178,8 @@ public class Logo_JS:MonoBehaviour{
 	public virtual IEnumerator LoadScene ( string scene  ){
 		AsyncOperation task = SceneManager.LoadSceneAsync(scene);
 		if (GameObject.Find("LoadingScreen")){
-			this.transform.root.gameObject.SetActive(false);
+			foreach (Transform child in this.transform.root)
+				child.gameObject.SetActive(false);
 			Transform loadingScreen = GameObject.Find("LoadingScreen").transform;
 			Transform line = loadingScreen.Find("Content/Loading/LoadingLine/Line").transform;
 			TextMesh tProgress = (TextMesh)(loadingScreen.Find("Content/Loading/Txt_Progress").GetComponent(typeof(TextMesh)));

@@ -62,18 +62,19 @@ namespace UnityEngine{
 		public Component GetComponent(Type type) => this.components.FirstOrDefault(type.IsInstanceOfType);
 		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 	}
-	public class Transform:Component{
+	public class Transform:Component, IEnumerable{
 		readonly List<Transform> children = new();
 		Transform parentTransform;
 		public Vector3 position, localScale = Vector3.one, localEulerAngles;
 		public Transform parent{get => this.parentTransform; set{this.parentTransform = value; value.children.Add(this);}}
 		public Transform root => this.parent == null ? this : this.parent.root;
 		public Transform Find(string path) => path.Split('/').Aggregate(this, (t, n) => t?.children.FirstOrDefault(c => c.gameObject.name == n));
+		public IEnumerator GetEnumerator() => this.children.GetEnumerator();
 		public void Translate(Vector3 translation, Space relativeTo) => this.position = this.position + translation;
 	}
 	public class MonoBehaviour:Component{
 		internal bool started;
-		public void StartCoroutine(IEnumerator routine){if (routine.MoveNext()) Engine.coroutines.Add(routine);}
+		public void StartCoroutine(IEnumerator routine){if (routine.MoveNext()) Engine.coroutines.Add((this, routine));}
 		public static void print(object message) => Console.WriteLine(message);
 	}
 	public class Camera:Component{
@@ -99,7 +100,7 @@ namespace UnityEngine{
 	// The player loop: Frame(seconds) is one frame of that many real seconds; Reset() empties the world.
 	public static class Engine{
 		internal static List<GameObject> objects = new();
-		internal static List<IEnumerator> coroutines = new();
+		internal static List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new();
 		internal static List<AsyncOperation> loads = new();
 		internal static List<(Object obj, float due)> timers = new();
 		internal static IEnumerable<Component> Active => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
@@ -115,13 +116,13 @@ namespace UnityEngine{
 				if (load.progress < 0.9f) load.progress = Math.Min(load.progress + 0.25f, 0.9f);
 				else {load.progress = 1f; load.isDone = true; loads.Remove(load); Application.LoadLevel(load.scene);}
 			}
-			// Coroutines started in this frame have run to their first yield already.
-			List<IEnumerator> running = coroutines.ToList();
+			// New coroutines have run to their first yield; an inactive owner stops them.
+			var running = coroutines.ToList();
 			foreach (MonoBehaviour behaviour in Active.OfType<MonoBehaviour>().ToList()){
 				if (!behaviour.started){behaviour.started = true; Call(behaviour, "Start");}
 				Call(behaviour, "Update");
 			}
-			foreach (IEnumerator routine in running) if (!routine.MoveNext()) coroutines.Remove(routine);
+			foreach (var c in running) if (!c.owner.gameObject.activeInHierarchy || !c.routine.MoveNext()) coroutines.Remove(c);
 			foreach (var timer in timers.Where(t => t.due <= Time.time).ToList()){
 				timers.Remove(timer);
 				timer.obj.destroyed = true;

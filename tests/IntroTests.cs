@@ -93,7 +93,7 @@ public class IntroTests{
 		this.Run(() => this.sprite.color.a >= 1f);
 		Assert.Equal(2, this.Run(() => screen.Find("Content").gameObject.activeSelf));
 		Assert.True(screen.Find("Camera").gameObject.activeSelf);
-		Assert.False(GameObject.Find("Logo") || GameObject.Find("Streak"));
+		Assert.False(GameObject.Find("Logo") || GameObject.Find("Lightning"));
 		List<(string, float)> shown = new();
 		this.Run(() => {
 			if (Application.loadedLevelName == null)
