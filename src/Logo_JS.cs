@@ -36,7 +36,7 @@ public class Logo_JS:MonoBehaviour{
 		this.playWhooshSnd=true;
 		// Positive infinity means no timer is armed; Time.time can never pass it until the fade
 		// finishes and stores a real time.
-		this.timeNow=(1.0f / 0.0f);
+		this.timeNow=float.PositiveInfinity;
 	}
 	public virtual void Start (){
 		this._borders = this.borders;
@@ -158,7 +158,7 @@ public class Logo_JS:MonoBehaviour{
 		if (Time.time > this.timeNow){
 			// Re-arming with infinity makes the scene load start only once, even though Update
 			// keeps running.
-			this.timeNow = (1.0f / 0.0f);
+			this.timeNow = float.PositiveInfinity;
 			Time.timeScale = 1.0f;
 			Time.fixedDeltaTime = 0.02f;
 			this.StartCoroutine(this.GoToMain());
