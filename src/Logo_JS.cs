@@ -59,7 +59,7 @@ public class Logo_JS:MonoBehaviour{
 		Vector3 scale;
 		if (this.move){
 			if (this.moveRight){
-				this.transform.Translate(Vector3.right * Time.deltaTime * (float)this.speed, Space.World);
+				this.transform.Translate(Vector3.right * Time.deltaTime * this.speed, Space.World);
 				// Each flag lets its effect fire once per pass; it is set again when the direction
 				// turns.
 				if (this.transform.position.x > 1.0f && this.instantiateLightBall){
@@ -76,7 +76,7 @@ public class Logo_JS:MonoBehaviour{
 					Time.timeScale = this.timeScale;
 					// fixedDeltaTime is scaled with timeScale so physics keeps the same steps per
 					// real second during slow motion; e.g. timeScale 0.2 gives 0.004.
-					Time.fixedDeltaTime = (float)((this.timeScale) * (0.02f));
+					Time.fixedDeltaTime = this.timeScale * 0.02f;
 					((AudioSource)(Camera.main.GetComponent(typeof(AudioSource)))).pitch = this.timeScale;
 					this.showLogo = true;
 				}
@@ -104,7 +104,7 @@ public class Logo_JS:MonoBehaviour{
 				}
 			}
 			else{
-				this.transform.Translate(-Vector3.right * Time.deltaTime * (float)this.speed, Space.World);
+				this.transform.Translate(-Vector3.right * Time.deltaTime * this.speed, Space.World);
 				if (this.transform.position.x < 1.0f && this.instantiateLightBall){
 					// The ball is raised by half a unit on leftward passes, unlike on rightward
 					// ones.
@@ -126,7 +126,7 @@ public class Logo_JS:MonoBehaviour{
 					// Each leftward return shrinks both borders by the original borders divided by
 					// div, so every pass is shorter; e.g. borders (10,-10) with div 5 becomes
 					// (8,-8), then (6,-6). div must not be zero.
-					this.borders = this.borders - this._borders / (float)this.div;
+					this.borders = this.borders - this._borders / this.div;
 					this.loop++;
 				}
 			}
