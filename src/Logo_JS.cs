@@ -63,7 +63,7 @@ public class Logo_JS:MonoBehaviour{
 				// Each flag lets its effect fire once per pass; it is set again when the direction
 				// turns.
 				if (this.transform.position.x > 1.0f && this.instantiateLightBall){
-					UnityEngine.Object.Destroy(((Transform)UnityEngine.Object.Instantiate(this.lightningBall,this.transform.position,Quaternion.identity)).gameObject, 1.2f);
+					UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(this.lightningBall,this.transform.position,Quaternion.identity).gameObject, 1.2f);
 					this.instantiateLightBall = false;
 				}
 				if (this.transform.position.x > -6.0f && this.playWhooshSnd){
@@ -108,7 +108,7 @@ public class Logo_JS:MonoBehaviour{
 				if (this.transform.position.x < 1.0f && this.instantiateLightBall){
 					// The ball is raised by half a unit on leftward passes, unlike on rightward
 					// ones.
-					UnityEngine.Object.Destroy(((Transform)UnityEngine.Object.Instantiate(this.lightningBall,this.transform.position + Vector3.up / 2f,Quaternion.identity)).gameObject, 1.2f);
+					UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(this.lightningBall,this.transform.position + Vector3.up / 2f,Quaternion.identity).gameObject, 1.2f);
 					this.instantiateLightBall = false;
 				}
 				if (this.transform.position.x < 6.0f && this.playWhooshSnd){
