@@ -181,7 +181,7 @@ public class Logo_JS:MonoBehaviour{
 			foreach (Transform child in this.transform.root)
 				child.gameObject.SetActive(false);
 			Transform loadingScreen = GameObject.Find("LoadingScreen").transform;
-			Transform line = loadingScreen.Find("Content/Loading/LoadingLine/Line").transform;
+			Transform line = loadingScreen.Find("Content/Loading/LoadingLine/Line");
 			TextMesh tProgress = (TextMesh)(loadingScreen.Find("Content/Loading/Txt_Progress").GetComponent(typeof(TextMesh)));
 			GameObject.Find("Logo").SetActive(false);
 			loadingScreen.Find("Camera").gameObject.SetActive(true);
